@@ -8,6 +8,7 @@ using Jalridex.Mddso.Containers.Exceptions;
 using Jalridex.Mddso.Containers.Handlers.Interfaces;
 using Jalridex.Mddso.Containers.Helpers;
 using Jalridex.Mddso.Containers.Models;
+using Jalridex.Mddso.Containers.Properties;
 using Jalridex.Mddso.Containers.Classes;
 using System.Net.Http;
 using System.Threading;
@@ -333,9 +334,7 @@ public sealed class ImageHandler : IImageHandler
             }
 
             var name = response.Name ?? "";
-            // An empty page, such as one past the end of the list, makes the full tag list be
-            // returned instead of an empty one.
-            var tags = paginatedTags.Any() ? paginatedTags : (response.Tags ?? Array.Empty<string>());
+            var tags = pagination != null ? paginatedTags : (response.Tags ?? Array.Empty<string>());
             var links = response.HeaderLinks;
             var errors = response.Errors;
 

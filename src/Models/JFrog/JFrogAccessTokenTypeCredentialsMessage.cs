@@ -2,8 +2,6 @@ using System.Text.Json.Serialization;
 using Mddso.Common.Exceptions;
 using Mddso.Common.Helpers;
 using Mddso.Common.Services.Interfaces.ServiceSpecific;
-using Jalridex.Mddso.Containers.Encryption;
-using Jalridex.Mddso.Containers.Models.MDProtect;
 
 namespace Jalridex.Mddso.Containers.Models.JFrog;
 

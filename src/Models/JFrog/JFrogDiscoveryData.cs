@@ -5,7 +5,6 @@ using Mddso.Common.Extensions;
 using Mddso.Common.Helpers;
 using Mddso.Common.Models;
 using Jalridex.Mddso.Containers.Exceptions;
-using Jalridex.Mddso.Containers.Helpers.Extensions;
 
 namespace Jalridex.Mddso.Containers.Models.JFrog;
 

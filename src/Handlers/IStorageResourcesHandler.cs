@@ -1,0 +1,3 @@
+namespace Jalridex.Mddso.Containers.Handlers;
+
+public interface IStorageResourcesHandler { }

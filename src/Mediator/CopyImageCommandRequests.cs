@@ -1,0 +1,9 @@
+namespace Jalridex.Mddso.Containers.Mediator.CopyImage.CopyInService
+{
+    public class CopyImageInServiceCommandRequest { }
+}
+
+namespace Jalridex.Mddso.Containers.Mediator.CopyImage.CopyBetweenServices
+{
+    public class CopyImageBetweenServicesCommandRequest { }
+}

@@ -1,0 +1,5 @@
+namespace Jalridex.Mddso.Containers.Models.AzureAcr;
+
+public class AzurePage { }
+
+public class AzureRepository { }

@@ -1,0 +1,5 @@
+namespace Jalridex.Mddso.Containers.Models.Harbor;
+
+public class HarborRepository { }
+
+public class HarborCredentialsMessage { }

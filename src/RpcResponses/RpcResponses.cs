@@ -1,0 +1,11 @@
+namespace Jalridex.Mddso.Containers.RpcResponses.JFrog
+{
+    public class EnumerateJFrogRepositoriesResponse { }
+
+    public class EnumerateJFrogWorkspacesResponse { }
+}
+
+namespace Jalridex.Mddso.Containers.RpcResponses.Quay
+{
+    public class EnumerateQuayRepositoriesResponse { }
+}
