@@ -57,7 +57,7 @@ public class ImageHandlerTests(RegistryFixture registry) : IClassFixture<Registr
     [Fact]
     public async Task GetManifest_OfAnImageTheRegistryLacks_ThrowsDiscoveryExceptionNamingIt()
     {
-        var jfrogConfig = Config("missing", "1.0") is var config ? new ImageConfig { Image = config.Image, Domain = config.Domain, Workspace = "docker-local" } : null!;
+        var jfrogConfig = new ImageConfig { Image = new Image { Name = "missing", Tag = "1.0" }, Domain = registry.Domain, Workspace = "docker-local" };
 
         var quay = await Assert.ThrowsAsync<DiscoveryException>(() => CreateImageHandler().GetManifest(ProtocolType.Quay, "token", Config("missing", "1.0")));
         var jfrog = await Assert.ThrowsAsync<DiscoveryException>(() => CreateImageHandler().GetManifest(ProtocolType.JFrog, "token", jfrogConfig));

@@ -27,10 +27,10 @@ public class ModelTests
         var read = repositories.Append(single)
             .Select(repository => JFrogDiscoveryData.FromRequestDiscoveryStartEvent(Scan(repository.Id, "1.0"), new DiscoveryInformation()))
             .Select(data => (data.Workspace, data.ImageName, data.Tag));
+        var dto = single.ToDto();
 
         Assert.Equal([("docker-local", "team/web", "1.0"), ("docker-local", "team/api", "1.0"), ("docker-local", "team/db", "1.0")], read);
-        Assert.Equal((single.Id, single.Name, true, "docker-local"),
-            single.ToDto() is var dto ? (dto.Id, dto.Name, dto.Private, dto.Workspace) : default);
+        Assert.Equal((single.Id, single.Name, true, "docker-local"), (dto.Id, dto.Name, dto.Private, dto.Workspace));
     }
 
     [Theory]
