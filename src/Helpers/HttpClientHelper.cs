@@ -12,7 +12,6 @@ namespace Jalridex.Mddso.Containers.Helpers;
 /// </summary>
 public sealed class HttpClientHelper : IHttpClientHelper
 {
-    private static readonly JsonSerializerOptions JsonOptions = new(JsonSerializerDefaults.Web);
     private static readonly HttpClient Client = new();
     private static readonly HttpClient ClientWithoutCertificateValidation = new(new HttpClientHandler
     {
@@ -132,6 +131,6 @@ public sealed class HttpClientHelper : IHttpClientHelper
     private static async Task<T> Deserialize<T>(HttpResponseMessage response, CancellationToken cancellationToken)
     {
         var body = await response.Content.ReadAsStringAsync(cancellationToken);
-        return string.IsNullOrEmpty(body) ? default : JsonSerializer.Deserialize<T>(body, JsonOptions);
+        return string.IsNullOrEmpty(body) ? default : JsonSerializer.Deserialize<T>(body, JsonSerializerOptions.Web);
     }
 }

@@ -22,7 +22,6 @@ public sealed class ImageHelper(IHttpClientHelper httpClientHelper) : IImageHelp
         "application/vnd.oci.image.index.v1+json",
     ];
 
-    private static readonly JsonSerializerOptions JsonOptions = new(JsonSerializerDefaults.Web);
 
     /// <inheritdoc />
     public List<object> GetAuthHeadersList(string authenticationType, string authToken)
@@ -42,7 +41,7 @@ public sealed class ImageHelper(IHttpClientHelper httpClientHelper) : IImageHelp
 
     /// <inheritdoc />
     public RegistryManifest DeserializeManifest(string manifestBody) =>
-        JsonSerializer.Deserialize<RegistryManifest>(manifestBody, JsonOptions);
+        JsonSerializer.Deserialize<RegistryManifest>(manifestBody, JsonSerializerOptions.Web);
 
     /// <inheritdoc />
     public void ValidateManifestMediaType(string mediaType)
@@ -59,7 +58,7 @@ public sealed class ImageHelper(IHttpClientHelper httpClientHelper) : IImageHelp
     /// <inheritdoc />
     public string ExtractDigestFromManifestList(string manifestBody)
     {
-        var manifests = JsonSerializer.Deserialize<ManifestList>(manifestBody, JsonOptions)?.Manifests ?? [];
+        var manifests = JsonSerializer.Deserialize<ManifestList>(manifestBody, JsonSerializerOptions.Web)?.Manifests ?? [];
         var known = manifests.Where(entry => !IsUnknownPlatform(entry.Platform?.Os, entry.Platform?.Architecture)).ToList();
         var chosen = known.FirstOrDefault(entry => IsDesiredPlatform(entry.Platform?.Os, entry.Platform?.Architecture, "linux", "amd64"))
                      ?? known.FirstOrDefault()
