@@ -22,7 +22,6 @@ public sealed class ImageHelper(IHttpClientHelper httpClientHelper) : IImageHelp
         "application/vnd.oci.image.index.v1+json",
     ];
 
-
     /// <inheritdoc />
     public List<object> GetAuthHeadersList(string authenticationType, string authToken)
     {
