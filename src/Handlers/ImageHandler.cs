@@ -82,17 +82,15 @@ public sealed class ImageHandler : IImageHandler
             (manifestResponse, mediaType) =
                 await FetchManifest(protocolType, authToken, image, serviceProviderProperties, ContainerCertificates, cancellationToken);
 
-            // A manifest list points at per-platform manifests. The digest it yields replaces the
-            // tag, and the manifest is fetched again by that digest.
+            // A manifest list points at per-platform manifests. The manifest is fetched again by
+            // the digest it yields, while the caller's image keeps its tag.
             if (_imageHelper.IsManifestList(mediaType))
             {
                 var digest = _imageHelper.ExtractDigestFromManifestList(manifestResponse);
-                // This overwrites the caller's tag with a digest. Later calls that use the same
-                // ImageConfig, and the not-found message, will show the digest.
-                image.Tag = digest;
+                var digestImage = new Image { Name = image.Name, Tag = digest };
 
                 (manifestResponse, mediaType) =
-                    await FetchManifestByDigest(protocolType, authToken, image, serviceProviderProperties, ContainerCertificates, cancellationToken);
+                    await FetchManifestByDigest(protocolType, authToken, digestImage, serviceProviderProperties, ContainerCertificates, cancellationToken);
             }
         }
         catch (HttpClientHelperException ex) when (ex.StatusCode == HttpStatusCode.NotFound)
@@ -165,7 +163,7 @@ public sealed class ImageHandler : IImageHandler
     }
 
     /// <summary>
-    /// The URL is built the same way as in FetchManifest. It differs only because image.Tag now
+    /// The URL is built the same way as in FetchManifest. It differs only because image.Tag
     /// holds the digest.
     /// </summary>
     private async Task<(string Response, string MediaType)> FetchManifestByDigest(ProtocolType protocolType, string authToken, Image image,
@@ -326,9 +324,8 @@ public sealed class ImageHandler : IImageHandler
             if (pagination != null)
             {
                 // Page is 1-based. For example, Page 3 with PageSize 20 gives skip 40 and take 20.
-                // If Page or PageSize is null, skip becomes 0. A missing PageSize defaults take to
-                // 10.
-                var skip = (pagination.Page - 1) * pagination.PageSize;
+                // If Page is null, skip becomes 0. A missing PageSize defaults take to 10.
+                var skip = (pagination.Page - 1) * (pagination.PageSize ?? 10);
                 var take = pagination.PageSize ?? 10;
                 paginatedTags = (response.Tags ?? Array.Empty<string>()).Skip(skip ?? 0).Take((int)take);
             }

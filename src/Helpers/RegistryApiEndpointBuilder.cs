@@ -13,7 +13,13 @@ public sealed class RegistryApiEndpointBuilder : IRegistryApiEndpointBuilder
     {
         var image = imageDetails.Image;
         // Artifactory addresses an image by its repository path, so the workspace leads the name.
-        var name = protocolType == ProtocolType.JFrog ? $"{imageDetails.Workspace}/{image.Name}" : image.Name;
+        // Docker Hub keeps its official images, named without a namespace, under "library/".
+        var name = protocolType switch
+        {
+            ProtocolType.JFrog => $"{imageDetails.Workspace}/{image.Name}",
+            ProtocolType.DockerHub when !image.Name.Contains('/') => $"library/{image.Name}",
+            _ => image.Name
+        };
         var host = protocolType switch
         {
             ProtocolType.Azure => imageDetails.RegistryEndpoint.Split('/')[0],

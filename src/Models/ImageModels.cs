@@ -19,7 +19,7 @@ public class Image
     public required string Name { get; init; }
 
     /// <summary>
-    /// A tag, or a manifest digest once a manifest list has been resolved.
+    /// A tag, or the digest of a manifest.
     /// </summary>
     public string? Tag { get; set; }
 

@@ -47,11 +47,12 @@ public class ImageHandlerTests(RegistryFixture registry) : IClassFixture<Registr
         var noAmd64Config = Config("app", "no-amd64");
 
         var manifest = await CreateImageHandler().GetManifest(ProtocolType.Quay, "token", imageConfig);
-        await CreateImageHandler().GetManifest(ProtocolType.Quay, "token", noAmd64Config);
+        var noAmd64 = await CreateImageHandler().GetManifest(ProtocolType.Quay, "token", noAmd64Config);
+        var layer = Assert.Single(await CreateImageHandler().GetLayersForImage(ProtocolType.Quay, manifest, imageConfig));
 
-        Assert.Equal(amd64.Manifest, imageConfig.Image.Tag);
-        Assert.Equal(amd64.Layer, Assert.Single(manifest.Layers!).Digest);
-        Assert.Equal(arm64.Manifest, noAmd64Config.Image.Tag);
+        Assert.Equal((amd64.Layer, "latest"), (layer.Digest, layer.Tag));
+        Assert.Equal(arm64.Layer, Assert.Single(noAmd64.Layers!).Digest);
+        Assert.Equal("no-amd64", noAmd64Config.Image.Tag);
     }
 
     [Fact]
@@ -75,6 +76,7 @@ public class ImageHandlerTests(RegistryFixture registry) : IClassFixture<Registr
 
         var page = await handler.ListTags(ProtocolType.Harbor, credentials, Config("tagged"), new Pagination { Page = 2, PageSize = 2 });
         var pastTheEnd = await handler.ListTags(ProtocolType.Harbor, credentials, Config("tagged"), new Pagination { Page = 4, PageSize = 2 });
+        var secondPageOfTen = await handler.ListTags(ProtocolType.Harbor, credentials, Config("tagged"), new Pagination { Page = 2 });
         var all = await handler.ListTags(ProtocolType.Harbor, credentials, Config("tagged"));
 
         // The registry keeps no order of its own, so pages follow the order of its whole list.
@@ -82,6 +84,7 @@ public class ImageHandlerTests(RegistryFixture registry) : IClassFixture<Registr
         Assert.Equal(all.Tags!.Skip(2).Take(2), page.Tags!);
         Assert.Equal(5u, page.TotalTags);
         Assert.Empty(pastTheEnd.Tags!);
+        Assert.Empty(secondPageOfTen.Tags!);
     }
 
     public static TheoryData<ProtocolType, ImageConfig, string> BlobUrlCases()
@@ -96,6 +99,7 @@ public class ImageHandlerTests(RegistryFixture registry) : IClassFixture<Registr
             { ProtocolType.Amazon, new() { Image = image, AmazonEcrServiceProviderProperties = ecr(true) }, "https://123.dkr.ecr.eu-west-1.amazonaws.com/v2/team/web/blobs/" },
             { ProtocolType.Amazon, new() { Image = image, AmazonEcrServiceProviderProperties = ecr(false) }, "https://public.ecr.aws/v2/team/web/blobs/" },
             { ProtocolType.DockerHub, new() { Image = image }, "https://registry-1.docker.io/v2/team/web/blobs/" },
+            { ProtocolType.DockerHub, new() { Image = new Image { Name = "web", Tag = "1.0" } }, "https://registry-1.docker.io/v2/library/web/blobs/" },
             { ProtocolType.Harbor, new() { Image = image, Domain = "harbor.example" }, "https://harbor.example/v2/team/web/blobs/" },
         };
     }
