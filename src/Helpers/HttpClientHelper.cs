@@ -21,7 +21,7 @@ public sealed class HttpClientHelper : IHttpClientHelper
     /// <summary>
     /// A bearer token, or Basic for a token that is already the encoded user:password.
     /// </summary>
-    internal static string GetAuthenticationScheme(AuthenticationEnumType authType) =>
+    private static string GetAuthenticationScheme(AuthenticationEnumType authType) =>
         authType == AuthenticationEnumType.SecretStringWithDomainAndUserName ? "Basic" : "Bearer";
 
     /// <inheritdoc />
@@ -92,8 +92,8 @@ public sealed class HttpClientHelper : IHttpClientHelper
     /// <summary>
     /// An empty token sends no Authorization header.
     /// </summary>
-    private List<object> AuthenticationHeaders(AuthenticationEnumType authType, string token) =>
-        string.IsNullOrEmpty(token) ? [] : [CreateAuthenticationHeader(GetAuthenticationScheme(authType), token)];
+    internal static List<object> AuthenticationHeaders(AuthenticationEnumType authType, string token) =>
+        string.IsNullOrEmpty(token) ? [] : [new AuthenticationHeaderValue(GetAuthenticationScheme(authType), token)];
 
     private static async Task<HttpResponseMessage> Send(HttpRequestMessage request, List<object> headers, HttpCompletionOption completion,
         ContainerCertificateStatus containerCertificateStatus, CancellationToken cancellationToken)

@@ -25,12 +25,7 @@ public sealed class ImageHelper(IHttpClientHelper httpClientHelper) : IImageHelp
     /// <inheritdoc />
     public List<object> GetAuthHeadersList(string authenticationType, string authToken)
     {
-        var headers = new List<object>();
-        if (!string.IsNullOrEmpty(authToken))
-        {
-            var scheme = HttpClientHelper.GetAuthenticationScheme(Enum.Parse<AuthenticationEnumType>(authenticationType));
-            httpClientHelper.AppendHeader(headers, httpClientHelper.CreateAuthenticationHeader(scheme, authToken));
-        }
+        var headers = HttpClientHelper.AuthenticationHeaders(Enum.Parse<AuthenticationEnumType>(authenticationType), authToken);
         foreach (var mediaType in ManifestMediaTypes.Concat(ManifestListMediaTypes))
         {
             httpClientHelper.AppendHeader(headers, httpClientHelper.CreateMediaTypeHeader(mediaType));
