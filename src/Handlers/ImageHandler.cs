@@ -157,9 +157,7 @@ public sealed class ImageHandler : IImageHandler
         var headers = _imageHelper.GetAuthHeadersList(serviceProviderProperties.AuthenticationType.ToString(), authToken);
         _logger.LogInformation("Fetching manifest for image {ImageName} with URL: {Url}", image.Name, manifestUrl);
 
-        var result = await _httpClientHelper.GetStringResponse(manifestUrl, headers, HttpCompletionOption.ResponseContentRead, containerCertificateStatus, cancellationToken);
-
-        return result;
+        return await _httpClientHelper.GetStringResponse(manifestUrl, headers, HttpCompletionOption.ResponseContentRead, containerCertificateStatus, cancellationToken);
     }
 
     /// <summary>
@@ -173,8 +171,7 @@ public sealed class ImageHandler : IImageHandler
         var manifestUrl = BuildServiceProviderUrl(protocolType, RegistryEndpointType.Manifest, image, serviceProviderProperties);
         var headers = _imageHelper.GetAuthHeadersList(serviceProviderProperties.AuthenticationType.ToString(), authToken);
 
-        var result = await _httpClientHelper.GetStringResponse(manifestUrl, headers, HttpCompletionOption.ResponseContentRead, containerCertificateStatus, cancellationToken);
-        return result;
+        return await _httpClientHelper.GetStringResponse(manifestUrl, headers, HttpCompletionOption.ResponseContentRead, containerCertificateStatus, cancellationToken);
     }
 
     /// <inheritdoc/>
@@ -183,8 +180,7 @@ public sealed class ImageHandler : IImageHandler
         cancellationToken.ThrowIfCancellationRequested();
         var serviceProviderProperties = ComposeServiceProviderProperties(protocolType, imageConfig);
 
-        var listOfLayers = await ParseLayersFromManifest(manifest, imageConfig.Image, serviceProviderProperties, cancellationToken);
-        return listOfLayers;
+        return await ParseLayersFromManifest(manifest, imageConfig.Image, serviceProviderProperties, cancellationToken);
     }
 
     /// <summary>
@@ -227,7 +223,7 @@ public sealed class ImageHandler : IImageHandler
         var layersDto = manifest.Layers?.ToList() ?? throw new ImageHandlerException("Unable to find any layers. Is this a manifest v1 image?");
         // Select is lazy, so URLs are built and logged each time the result is enumerated. An
         // unrecognised properties type throws only at enumeration, not when this method returns.
-        var layers = layersDto.Select(layerDto => new Layer()
+        return layersDto.Select(layerDto => new Layer()
         {
             RepositoryId = image.Name.EncodeToBase64(),
             Url = new Func<string>(() =>
@@ -261,8 +257,6 @@ public sealed class ImageHandler : IImageHandler
             MediaType = layerDto.MediaType,
             Size = layerDto.Size
         });
-
-        return layers;
     }
 
     /// <inheritdoc/>
@@ -289,8 +283,7 @@ public sealed class ImageHandler : IImageHandler
                                              ImageConfig imageConfig, Pagination? pagination = null, CancellationToken cancellationToken = default)
     {
         var serviceProviderProperties = ComposeServiceProviderProperties(protocolType, imageConfig);
-        var listTagsRegistryResponse = await ListTags(protocolType, imageCredentials.AuthToken, serviceProviderProperties, pagination, cancellationToken);
-        return listTagsRegistryResponse;
+        return await ListTags(protocolType, imageCredentials.AuthToken, serviceProviderProperties, pagination, cancellationToken);
     }
 
     /// <inheritdoc/>
@@ -327,15 +320,13 @@ public sealed class ImageHandler : IImageHandler
                 // If Page is null, skip becomes 0. A missing PageSize defaults take to 10.
                 var skip = (pagination.Page - 1) * (pagination.PageSize ?? 10);
                 var take = pagination.PageSize ?? 10;
-                paginatedTags = (response.Tags ?? Array.Empty<string>()).Skip(skip ?? 0).Take((int)take);
+                paginatedTags = (response.Tags ?? Array.Empty<string>()).Skip(skip ?? 0).Take(take);
             }
 
             var name = response.Name ?? "";
             var tags = pagination != null ? paginatedTags : (response.Tags ?? Array.Empty<string>());
-            var links = response.HeaderLinks;
-            var errors = response.Errors;
 
-            return new ListTagsRegistryResponse(name, tags, links, totalTags, errors);
+            return new ListTagsRegistryResponse(name, tags, response.HeaderLinks, totalTags, response.Errors);
         }
         catch (Exception ex)
         {
@@ -355,7 +346,7 @@ public sealed class ImageHandler : IImageHandler
         // The cases match the concrete properties types produced by
         // ComposeServiceProviderProperties. Adding a provider needs a case here and in
         // ParseLayersFromManifest.
-        var url = serviceProviderProperties switch
+        return serviceProviderProperties switch
         {
             AzureServiceProviderProperties azureSpp => _registryApiEndpointBuilder.BuildUrl(protocolType, endpointType, new ImageDetails
             {
@@ -400,8 +391,6 @@ public sealed class ImageHandler : IImageHandler
             }, pagination),
             _ => throw new InvalidOperationException($"Unable to generate an image download link: the service provider type '{serviceProviderProperties.GetType().Name}' is not supported by ImageHandler. ")
         };
-
-        return url;
     }
 
     /// <summary>
@@ -419,7 +408,7 @@ public sealed class ImageHandler : IImageHandler
 
         // A supported protocol whose required value is null falls through to the default arm. It
         // reports "Unsupported protocol type" rather than naming the missing value.
-        BaseServiceProviderProperties serviceProviderProperties = protocolType switch
+        return protocolType switch
         {
             ProtocolType.JFrog when workspace is not null && domain is not null => new JFrogServiceProviderProperties
             {
@@ -458,7 +447,6 @@ public sealed class ImageHandler : IImageHandler
             },
             _ => throw new InvalidOperationException("Unsupported protocol type")
         };
-        return serviceProviderProperties;
     }
 
 }
