@@ -38,13 +38,13 @@ public sealed class JFrogDiscoveryData : StorageSpecificDiscoveryData
             );
 
         var rawId = MetadataHelper.GetRepoNativeId(repoId);
-        var permission =
+        var jfrogRepositoryId =
             JsonSerializer.Deserialize<JFrogRepositoryId>(rawId)
             ?? throw new DiscoveryException("Failed to deserialize repository info from id");
 
         var repositoryImageName =
-            permission.ImageName ?? throw new DiscoveryException("Image name has to be encoded in the repositoryID !");
-        var workspace = permission.Workspace ?? throw new DiscoveryException("Workspace has to be encoded in the repositoryID !");
+            jfrogRepositoryId.ImageName ?? throw new DiscoveryException("Image name has to be encoded in the repositoryID !");
+        var workspace = jfrogRepositoryId.Workspace ?? throw new DiscoveryException("Workspace has to be encoded in the repositoryID !");
 
         // Split the reference into image name and tag, falling back to the encoded image name when no name is present
         var referenceParts = SplitImageReference(repositoryReference, repositoryImageName);
