@@ -1,4 +1,4 @@
-// Runs the image jobs on one image, joined as a program would join them.
+// Fetches one image's manifest, layers, config and tags, with the classes joined as a program would join them.
 // Usage: dotnet run --project example -- PROTOCOL IMAGE_CONFIG_JSON [PAGE PAGE_SIZE]
 // The registry token is read from REGISTRY_TOKEN.
 using System.Text.Json;
