@@ -318,8 +318,8 @@ public sealed class ImageHandler : IImageHandler
             {
                 // Page is 1-based. For example, Page 3 with PageSize 20 gives skip 40 and take 20.
                 // If Page is null, skip becomes 0. A missing PageSize defaults take to 10.
-                var skip = (pagination.Page - 1) * (pagination.PageSize ?? 10);
                 var take = pagination.PageSize ?? 10;
+                var skip = (pagination.Page - 1) * take;
                 paginatedTags = (response.Tags ?? Array.Empty<string>()).Skip(skip ?? 0).Take(take);
             }
 
